@@ -171,9 +171,12 @@ public static class Program
         return o;
     }
 
-    static GameObject Prefab(string nom)
+    // A prefab, outside the scene, with its one behaviour.
+    static GameObject Prefab<T>(string nom) where T : Component, new()
     {
-        return Engine.Prefab(new GameObject(nom));
+        GameObject prefab = Engine.Prefab(new GameObject(nom));
+        prefab.AddComponent<T>();
+        return prefab;
     }
 
     static GameObject Rideau(Transform canvas)
@@ -203,8 +206,7 @@ public static class Program
         go.btnLvl1 = niveaux[0];
         go.btnLvl2 = niveaux[1];
         go.btnLvl3 = niveaux[2];
-        go.ptc = Prefab("Particules");
-        go.ptc.AddComponent<DestroyParticles>();
+        go.ptc = Prefab<DestroyParticles>("Particules");
         menu.rideau = Rideau(canvas);
     }
 
@@ -243,8 +245,7 @@ public static class Program
         etat.arretWin = Objet("ArretBus", 3457, 380);
         etat.arretWin.AddComponent<DeplacerRoute>();
         SpawnRoute route = Objet("Route", 800, 60).AddComponent<SpawnRoute>();
-        route.route = Prefab("RoutePiece");
-        route.route.AddComponent<DeplacerRoute>();
+        route.route = Prefab<DeplacerRoute>("RoutePiece");
 
         Transform canvas = new GameObject("Canvas", typeof(RectTransform)).transform;
         GameObject cadre = Objet("Cadre", -167, 225, canvas);
@@ -267,10 +268,8 @@ public static class Program
         etat.end = fin.gameObject;
         fin.rideau = Rideau(canvas);
 
-        GameObject particules = Prefab("Particules");
-        particules.AddComponent<DestroyParticles>();
-        GameObject smiley = Prefab("Smiley");
-        smiley.AddComponent<DestroyParticles>();
+        GameObject particules = Prefab<DestroyParticles>("Particules");
+        GameObject smiley = Prefab<DestroyParticles>("Smiley");
         AudioClip gene = new AudioClip { name = "gene" };
         AudioClip clic = new AudioClip { name = "clic" };
         info.personnage = new GameObject[1 + 2 * n];

@@ -324,12 +324,12 @@ namespace UnityEngine
                 b.started = true;
                 b.Send("Start");
             }
-            Collisions(objects.Select(o => o.GetComponent<CircleCollider2D>()).Where(c => c != null).ToList());
-            GameObject under = objects.LastOrDefault(o => o.GetComponent<CircleCollider2D>() is CircleCollider2D c
-                && Distance(o.transform.position, Input.mousePosition) <= c.radius);
+            List<CircleCollider2D> colliders = objects.Select(o => o.GetComponent<CircleCollider2D>()).Where(c => c != null).ToList();
+            Collisions(colliders);
+            CircleCollider2D under = colliders.LastOrDefault(c => Distance(c.transform.position, Input.mousePosition) <= c.radius);
             if (under != null)
             {
-                Send(under, "OnMouseOver");
+                Send(under.gameObject, "OnMouseOver");
             }
             behaviours.ForEach(b => b.Send("Update"));
             update?.Invoke();
