@@ -242,7 +242,7 @@ public static class Program
         Objet("chaise_Bas2", 460, 140);
         Objet("chaise_Bas3", 530, 140);
 
-        etat.arretWin = Objet("ArretBus", 3457, 380);
+        etat.arretWin = Objet("ArretBus", 4457, 380);
         etat.arretWin.AddComponent<DeplacerRoute>();
         SpawnRoute route = Objet("Route", 800, 60).AddComponent<SpawnRoute>();
         route.route = Prefab<DeplacerRoute>("RoutePiece");

@@ -59,8 +59,11 @@ public class DeplacerPerso : MonoBehaviour
                     
                     gameState.SetDefaite();
                 }
-                // The victory check runs after every drop, even one that just set a loss.
-                info.ifNoMalaise();
+                // The victory check runs only after a drop that set no loss.
+                if (!gameState.isDefaite)
+                {
+                    info.ifNoMalaise();
+                }
             }
         }
 

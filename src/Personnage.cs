@@ -122,10 +122,13 @@ public class Personnage : MonoBehaviour
         }
         else
         {
+            // A Malaise chain starts only if none runs yet: it goes on by itself while the rider
+            // is unwell.
+            if (!isMalaise)
+            {
+                StartCoroutine(Malaise());
+            }
             isMalaise = true;
-            // Every failed check starts another Malaise chain, so several can run in parallel and
-            // advance cptMalaise faster.
-            StartCoroutine(Malaise());
         }
     }
 
@@ -148,8 +151,11 @@ public class Personnage : MonoBehaviour
         }
         else
         {
+            if (!isMalaise)
+            {
+                StartCoroutine(Malaise());
+            }
             isMalaise = true;
-            StartCoroutine(Malaise());
         }
     }
 
@@ -202,15 +208,21 @@ public class Personnage : MonoBehaviour
         // from three contacts with a 25% or 50% chance each time.
         if (anxiete == 4 && nContact >= 1)
         {
+            if (!isMalaise)
+            {
+                StartCoroutine(Malaise());
+            }
             isMalaise = true;
-            StartCoroutine(Malaise());
             audioData.clip = gene;
             audioData.Play(0);
         }
         else if (anxiete == 3 && nContact >= 2)
         {
+            if (!isMalaise)
+            {
+                StartCoroutine(Malaise());
+            }
             isMalaise = true;
-            StartCoroutine(Malaise());
             audioData.clip = gene;
             audioData.Play(0);
         }
@@ -219,24 +231,28 @@ public class Personnage : MonoBehaviour
             float randomAnxiete = Random.Range(0.0f, 10.0f);
             if (anxiete == 1 && randomAnxiete <= 2.5f)
             {
+                if (!isMalaise)
+                {
+                    StartCoroutine(Malaise());
+                }
                 isMalaise = true;
-                StartCoroutine(Malaise());
                 audioData.clip = gene;
                 audioData.Play(0);
             }
             else if(anxiete == 2 && randomAnxiete <= 5f)
             {
+                if (!isMalaise)
+                {
+                    StartCoroutine(Malaise());
+                }
                 isMalaise = true;
-                StartCoroutine(Malaise());
                 audioData.clip = gene;
                 audioData.Play(0);
             }
         }
-
-
-
-        // Dropping below two contacts clears the distress flag even when a seat test set it.
-        if (nContact < 2)
+        // Below two contacts the crowding ends, unless anxiety 4 is touched; a rider with a seat test
+        // is left to that test.
+        else if (nContact < 2 && (isChauffeur || !(isHandicape || isEnceinte || isVieux)))
         {
             isMalaise = false;
         }
@@ -278,9 +294,14 @@ public class Personnage : MonoBehaviour
         {           
             gameState.SetDefaite();
         }
-        else
+        // The danger ends with the distress, and the count of ticks starts again.
+        else if (isMalaise)
         {
             StartCoroutine(Danger());
+        }
+        else
+        {
+            cptMalaise = 0;
         }
 
     }

@@ -104,26 +104,41 @@ public class JeuTests
         Light2D lumiere = O("Vieux").transform.GetChild(0).GetComponent<Light2D>();
         Jouer("wait 4.1");
         Assert.NotNull(O("Smiley(Clone)"));
-        Jouer("wait 11.8");
+        // One smiley every 4 s, however many seat tests have failed.
+        Jouer("wait 4");
+        Assert.Equal(2, Engine.Objects().Count(o => o.name == "Smiley(Clone)"));
+        Jouer("wait 51.8");
         Assert.Equal(0, lumiere.intensity);
         Jouer("wait 1");
         Assert.Equal(0.2f, lumiere.intensity);
-        Jouer("wait 4.5");
+        Jouer("wait 4.2");
         Assert.Equal(200, Pos("Defaite").y);
+
+        // Held on a seat in the danger stage, he is well again: the light stops and nothing is lost.
+        Charger("Niveau1");
+        lumiere = O("Vieux").transform.GetChild(0).GetComponent<Light2D>();
+        Jouer("wait 61", "press 400 215", "move 240 280", "wait 10");
+        Assert.InRange(lumiere.intensity, 0.2f, 0.8f);
+        Assert.Equal(-300, Pos("Defaite").y);
     }
 
     [Fact]
-    public void Foule_GeneLeChien_JusquADeuxContacts()
+    public void Foule_GeneLeChien_DesUnContact()
     {
         Charger("Niveau3");
         Personnage chien = C<Personnage>("Chien");
         Jouer("wait 0.1");
         Assert.Contains("gene", Sons());
-        Assert.False(chien.isMalaise);
-        Jouer("press 430 215", "move 545 230", "release");
         Assert.True(chien.isMalaise);
-        Jouer("press 545 230", "move 300 300", "release");
+        Jouer("press 430 215", "move 545 230", "release", "press 545 230", "move 300 300", "release");
+        Assert.True(chien.isMalaise);
+        Jouer("press 590 215", "move 600 300", "release");
         Assert.False(chien.isMalaise);
+
+        // The child leaves the standing pregnant rider: fewer contacts don't make her well.
+        Charger("Niveau2");
+        Jouer("press 430 215", "move 300 260", "release");
+        Assert.True(C<Personnage>("Enceinte").isMalaise);
     }
 
     [Fact]
@@ -231,8 +246,10 @@ public class JeuTests
     [Fact]
     public void FinDePartie_DeposeHorsDuBus_UneSeuleFois_VictoireDAbord()
     {
-        Charger("Niveau2");
-        Jouer("press 430 215", "move 705 215", "release", "wait 2");
+        // All are well once the rider dropped outside leaves the dog, yet that drop loses.
+        Charger("Niveau3");
+        Jouer("press 300 215", "move 600 150", "release", "press 400 215", "move 240 280", "release",
+            "press 460 215", "move 460 140", "release", "press 590 215", "move 705 215", "release", "wait 2");
         Assert.Single(Sons(), "defaite");
         Assert.Equal(75, O("Defaite").transform.localScale.x);
 
