@@ -122,13 +122,7 @@ public class Personnage : MonoBehaviour
         }
         else
         {
-            // A Malaise chain starts only if none runs yet: it goes on by itself while the rider
-            // is unwell.
-            if (!isMalaise)
-            {
-                StartCoroutine(Malaise());
-            }
-            isMalaise = true;
+            SetMalaise();
         }
     }
 
@@ -151,11 +145,7 @@ public class Personnage : MonoBehaviour
         }
         else
         {
-            if (!isMalaise)
-            {
-                StartCoroutine(Malaise());
-            }
-            isMalaise = true;
+            SetMalaise();
         }
     }
 
@@ -208,21 +198,13 @@ public class Personnage : MonoBehaviour
         // from three contacts with a 25% or 50% chance each time.
         if (anxiete == 4 && nContact >= 1)
         {
-            if (!isMalaise)
-            {
-                StartCoroutine(Malaise());
-            }
-            isMalaise = true;
+            SetMalaise();
             audioData.clip = gene;
             audioData.Play(0);
         }
         else if (anxiete == 3 && nContact >= 2)
         {
-            if (!isMalaise)
-            {
-                StartCoroutine(Malaise());
-            }
-            isMalaise = true;
+            SetMalaise();
             audioData.clip = gene;
             audioData.Play(0);
         }
@@ -231,21 +213,13 @@ public class Personnage : MonoBehaviour
             float randomAnxiete = Random.Range(0.0f, 10.0f);
             if (anxiete == 1 && randomAnxiete <= 2.5f)
             {
-                if (!isMalaise)
-                {
-                    StartCoroutine(Malaise());
-                }
-                isMalaise = true;
+                SetMalaise();
                 audioData.clip = gene;
                 audioData.Play(0);
             }
             else if(anxiete == 2 && randomAnxiete <= 5f)
             {
-                if (!isMalaise)
-                {
-                    StartCoroutine(Malaise());
-                }
-                isMalaise = true;
+                SetMalaise();
                 audioData.clip = gene;
                 audioData.Play(0);
             }
@@ -256,6 +230,16 @@ public class Personnage : MonoBehaviour
         {
             isMalaise = false;
         }
+    }
+
+    //Rend la personne mal à l'aise; une chaîne de Malaise ne démarre que si aucune ne tourne déjà
+    private void SetMalaise()
+    {
+        if (!isMalaise)
+        {
+            StartCoroutine(Malaise());
+        }
+        isMalaise = true;
     }
 
     //Fait l'effet d'un malaise
